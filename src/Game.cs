@@ -244,9 +244,6 @@ public class Game : MonoBehaviour
 		{
 			diamond = PlayerPrefs.GetInt("Diamond");
 		}
-		// This overrides both assignments above, so needGuide always ends false here and the
-		// tutorial never starts from initData.
-		needGuide = false;
 		if (!PlayerPrefs.HasKey("DiamondRoad"))
 		{
 			diamondRoad = 4;
@@ -821,6 +818,7 @@ public class Game : MonoBehaviour
 		dino.roadId++;
 		if (!dino.isNpc)
 		{
+			guideStep = 0;
 			dt = Time.time - lastJumpTime;
 			lastJumpTime = Time.time;
 			// Jump chain: a normal jump within 1.6 s of the last gives a 1.2x tier, and any
