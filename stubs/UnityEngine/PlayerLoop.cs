@@ -158,17 +158,18 @@ namespace UnityEngine
                     {
                         continue;
                     }
+                    Type fieldType = field.FieldType;
                     object value = field.GetValue(from);
-                    if (value is Array array)
+                    if (fieldType.IsArray)
                     {
-                        array = (Array)array.Clone();
-                        for (int i = 0; i < array.Length; i++)
+                        Array array = (Array)(value as Array)?.Clone();
+                        for (int i = 0; array != null && i < array.Length; i++)
                         {
                             array.SetValue(Remap(array.GetValue(i), map), i);
                         }
                         field.SetValue(to, array);
                     }
-                    else if (field.FieldType.IsValueType || value is string || value is Object)
+                    else if (fieldType.IsValueType || fieldType == typeof(string) || typeof(Object).IsAssignableFrom(fieldType))
                     {
                         field.SetValue(to, Remap(value, map));
                     }
