@@ -42,10 +42,7 @@ public class DinoTests
 		s.Run("changeStateGame");
 		Game.donoLockMap[1].exp = 49;
 		s.Run("jump");
-		for (int i = 0; i < 3; i++)
-		{
-			Play.Dino.onHurt();
-		}
+		Play.Die();
 		s = Scene.Build(1);
 		Assert.Equal(1, Game.dinoModel.id);
 		Assert.Equal(0.16f, Play.Dino.runSpeed);
@@ -81,10 +78,7 @@ public class DinoTests
 		owning(3);
 		Assert.Equal(0.8f, Game.spdpct);
 		Scene s = owning(4);
-		for (int i = 0; i < 4; i++)
-		{
-			Play.Dino.onHurt();
-		}
+		Play.Die();
 		Assert.Equal(300, Play.Field<int>(s.game, "score2Diamond"));
 		owning(5);
 		Assert.False(Play.Dino.fearTrex);

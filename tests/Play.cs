@@ -33,6 +33,17 @@ static class Play
 
 	public static DinoControl Dino => Game.dino;
 
+	/// <summary>
+	/// Hurts the player dino once for each of its hearts, as cars and walls do.
+	/// </summary>
+	public static void Die()
+	{
+		for (int i = 0; i < Game.dinoModel.maxHp; i++)
+		{
+			Dino.onHurt();
+		}
+	}
+
 	public static float X => Game.dino.transform.position.x;
 
 	public static T Field<T>(object target, string name)

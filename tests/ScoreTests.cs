@@ -4,21 +4,13 @@ using Xunit;
 
 public class ScoreTests
 {
-	private static void die()
-	{
-		for (int i = 0; i < Game.dinoModel.maxHp; i++)
-		{
-			Play.Dino.onHurt();
-		}
-	}
-
 	[Fact]
 	public void GameOver_BillTurnsScoreIntoDiamonds_ThenRetryOrMenu()
 	{
 		Scene s = Play.Start();
 		s.Run("changeStateGame");
 		s.game.score = 1000;
-		die();
+		Play.Die();
 		Assert.EndsWith("anim=die", s.ScreenLine());
 		s.Run("restart");
 		Assert.True(Play.Dino.ondie);
@@ -41,12 +33,12 @@ public class ScoreTests
 		s.Run("changeStateGame");
 		s.Run("jump");
 		Play.Wait(45);
-		die();
+		Play.Die();
 		Play.Wait(10);
 		s.Run("restart2");
 		s.Run("changeStateGame");
 		s.game.score = 7;
-		die();
+		Play.Die();
 		s = Scene.Build(1);
 		Assert.Contains("best=7", s.ScreenLine());
 		s.Run("showScoreList");
