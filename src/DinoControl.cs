@@ -412,7 +412,9 @@ public float hurty=0.8f;
 		falling=0;
 				ondie=true;
 				dieTime=Time.time;
-				_animation.CrossFade(dinoModel.state_die);
+				if (_animation) {
+					_animation.CrossFade(dinoModel.state_die);
+				}
 	}
 	public bool onGround(){
 		// With no road assigned, the dino counts as grounded.

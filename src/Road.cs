@@ -203,7 +203,7 @@ public class Road : MonoBehaviour {
             if (maxlen > maxLine) {
                 maxlen = maxLine;
             }
-            ArrayList r = DEF.randomList(w.bornPoint.Length, DEF.randomInt(1, maxlen));
+            ArrayList r = DEF.randomList(w.bornPoint.Length, DEF.randomInt(1, maxlen+1));
             for (int i = 0; i < r.Count; i++) {
                 int k = (int) r[i];
                 float bpoint = w.bornPoint[k];

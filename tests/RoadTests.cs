@@ -44,6 +44,25 @@ public class RoadTests
 	}
 
 	[Fact]
+	public void Npc_WithNoAnimation_DiesUnderACar()
+	{
+		Scene s = Play.Start();
+		s.Run("changeStateGame");
+		Road road = Play.Road(2);
+		DinoControl npc = new GameObject("npc").AddComponent<DinoControl>();
+		new GameObject("body").transform.SetParent(npc.transform);
+		npc.isNpc = true;
+		npc.reset(Game.dinoModel);
+		npc.myRoad = road;
+		npc.transform.position = new Vector3(20f, 0f, road.borny);
+		NpcManager.inst.npcs.Add(1, npc);
+		Play.Cars(road)[0].transform.position = npc.transform.position;
+		Play.Wait(1);
+		Assert.True(npc.ondie);
+		Assert.Contains("hearts=3/3", s.ScreenLine());
+	}
+
+	[Fact]
 	public void Wall_HurtsAJumpIntoIt_NotOneThroughAGap()
 	{
 		Scene s = Play.Start();
