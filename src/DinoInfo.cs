@@ -9,10 +9,10 @@ public class DinoInfo
 
 	public int exp;
 
-	public DinoInfo(int i, int j, int k)
+	public DinoInfo(int id, int level, int exp)
 	{
-		id = i;
-		level = j;
-		exp = k;
+		this.id = id;
+		this.level = level;
+		this.exp = exp;
 	}
 }

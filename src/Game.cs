@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -166,7 +165,7 @@ public class Game : MonoBehaviour
 	/// </summary>
 	private int score2Diamond = 400;
 
-	private int ddd;
+	private int scoreDownBase;
 
 	private int billDiamond;
 
@@ -205,8 +204,8 @@ public class Game : MonoBehaviour
 		Camera.main.transform.position = new Vector3(0f, 10f, 15f);
 		Camera.main.transform.rotation = Quaternion.Euler(new Vector3(35f, 0f, 0f));
 		gameStatus = 0;
-		gameUI.SetActive(value: false);
-		menuUI.SetActive(value: true);
+		gameUI.SetActive(false);
+		menuUI.SetActive(true);
 		tmaxScore.text = scoreManager.getMaxScore() + string.Empty;
 		hideHitRecord();
 	}
@@ -217,8 +216,8 @@ public class Game : MonoBehaviour
 		Camera.main.transform.position = new Vector3(14f, 28f, -10f);
 		Camera.main.transform.rotation = Quaternion.Euler(new Vector3(55f, -35f, 0f));
 		gameStatus = 1;
-		gameUI.SetActive(value: true);
-		menuUI.SetActive(value: false);
+		gameUI.SetActive(true);
+		menuUI.SetActive(false);
 	}
 
 	public void guideOver()
@@ -270,30 +269,28 @@ public class Game : MonoBehaviour
 		}
 		else
 		{
-			string @string = PlayerPrefs.GetString("dinoList");
-			string[] array = @string.Split(',');
-			foreach (string text in array)
+			foreach (string entry in PlayerPrefs.GetString("dinoList").Split(','))
 			{
 				// The saved list ends with a trailing comma, so Split yields an empty last element
 				// that must be skipped.
-				if (text.Length <= 0)
+				if (entry.Length <= 0)
 				{
 					continue;
 				}
-				string[] array2 = text.Split(':');
-				if (array2.Length < 3)
+				string[] fields = entry.Split(':');
+				if (fields.Length < 3)
 				{
-					int num = int.Parse(array2[0]);
-					if (!donoLockMap.ContainsKey(num))
+					int id = int.Parse(fields[0]);
+					if (!donoLockMap.ContainsKey(id))
 					{
-						donoLockMap.Add(num, new DinoInfo(num, 1, 0));
+						donoLockMap.Add(id, new DinoInfo(id, 1, 0));
 					}
 					continue;
 				}
-				int num2 = int.Parse(array2[0]);
-				if (!donoLockMap.ContainsKey(num2))
+				int dinoId = int.Parse(fields[0]);
+				if (!donoLockMap.ContainsKey(dinoId))
 				{
-					donoLockMap.Add(num2, new DinoInfo(num2, int.Parse(array2[1]), int.Parse(array2[2])));
+					donoLockMap.Add(dinoId, new DinoInfo(dinoId, int.Parse(fields[1]), int.Parse(fields[2])));
 				}
 			}
 		}
@@ -333,22 +330,22 @@ public class Game : MonoBehaviour
 		PlayerPrefs.SetInt("CurDinoId", model.id);
 		PlayerPrefs.Save();
 		curDinoId = model.id;
-		headIcon.overrideSprite = (Resources.Load("DinoHead/head" + model.id, typeof(Sprite)) as Sprite);
+		headIcon.overrideSprite = Resources.Load("DinoHead/head" + model.id, typeof(Sprite)) as Sprite;
 		restart();
 		EventManager.selectDinoEvent(curDinoId);
 	}
 
 	public void changeDinoModel(DinoModel model)
 	{
-		headIcon.overrideSprite = (Resources.Load("DinoHead/head" + model.id, typeof(Sprite)) as Sprite);
+		headIcon.overrideSprite = Resources.Load("DinoHead/head" + model.id, typeof(Sprite)) as Sprite;
 		if (dino != null)
 		{
-			UnityEngine.Object.Destroy(dino.gameObject);
+			Destroy(dino.gameObject);
 		}
-		UnityEngine.Object original = Resources.Load("Dino/Dino" + model.id, typeof(GameObject));
-		GameObject gameObject = UnityEngine.Object.Instantiate(original) as GameObject;
-		gameObject.AddComponent<DinoControl>();
-		dino = gameObject.GetComponent<DinoControl>();
+		Object original = Resources.Load("Dino/Dino" + model.id, typeof(GameObject));
+		GameObject dinoObject = Instantiate(original) as GameObject;
+		dinoObject.AddComponent<DinoControl>();
+		dino = dinoObject.GetComponent<DinoControl>();
 		dino.reset(model);
 		// heart is reset before addHeart because addHeart returns early while heart is 0 or less.
 		heart = model.maxHp;
@@ -371,9 +368,9 @@ public class Game : MonoBehaviour
 	public void saveDinoInfo()
 	{
 		string text = string.Empty;
-		foreach (DinoInfo value in donoLockMap.Values)
+		foreach (DinoInfo info in donoLockMap.Values)
 		{
-			text = text + value.id + ":" + value.level + ":" + value.exp + ",";
+			text = text + info.id + ":" + info.level + ":" + info.exp + ",";
 		}
 		PlayerPrefs.SetString("dinoList", text);
 		PlayerPrefs.Save();
@@ -383,14 +380,14 @@ public class Game : MonoBehaviour
 	{
 		if (dino != null)
 		{
-			UnityEngine.Object.Destroy(dino.gameObject);
+			Destroy(dino.gameObject);
 		}
 		curDinoInfo = donoLockMap[curDinoId];
 		dinoModel = DinoModelManager.getModel(curDinoId);
-		UnityEngine.Object original = Resources.Load("Dino/Dino" + curDinoId, typeof(GameObject));
-		GameObject gameObject = UnityEngine.Object.Instantiate(original) as GameObject;
-		gameObject.AddComponent<DinoControl>();
-		dino = gameObject.GetComponent<DinoControl>();
+		Object original = Resources.Load("Dino/Dino" + curDinoId, typeof(GameObject));
+		GameObject dinoObject = Instantiate(original) as GameObject;
+		dinoObject.AddComponent<DinoControl>();
+		dino = dinoObject.GetComponent<DinoControl>();
 		dino.runSpeed = dinoModel.spd;
 		dino.jumpHight = dinoModel.str;
 		dino.jumpSpeed = dinoModel.agi;
@@ -399,8 +396,8 @@ public class Game : MonoBehaviour
 	private void Start()
 	{
 		EventManager.loginEvent();
-		groundX = base.transform.position.x;
-		groundZ = base.transform.position.z;
+		groundX = transform.position.x;
+		groundZ = transform.position.z;
 		ADManager = GetComponent<admobdemo>();
 		ADManager.initAdmob();
 		Application.targetFrameRate = 35;
@@ -412,7 +409,7 @@ public class Game : MonoBehaviour
 
 	public void setGround(float posz)
 	{
-		base.transform.position = new Vector3(groundX, 0f, posz + groundZ + DEF.randomInt(0f, 25f));
+		transform.position = new Vector3(groundX, 0f, posz + groundZ + DEF.randomInt(0f, 25f));
 	}
 
 	public void restart2()
@@ -428,8 +425,8 @@ public class Game : MonoBehaviour
 		// conversion cannot be cut short.
 		if (!showBill)
 		{
-			base.transform.position = new Vector3(groundX, 0f, groundZ);
-			diamondBill.SetActive(value: false);
+			transform.position = new Vector3(groundX, 0f, groundZ);
+			diamondBill.SetActive(false);
 			initDino();
 			dino.reset(dinoModel);
 			// Must come before addHeart(0, -1), which does nothing when heart is 0 after a death.
@@ -472,7 +469,7 @@ public class Game : MonoBehaviour
 				resetRoad();
 			}
 			refExpSlider();
-			gameOverFlag.gameObject.SetActive(value: false);
+			gameOverFlag.gameObject.SetActive(false);
 			if (DinoModelManager.inst != null)
 			{
 				float skillValue2 = DinoModelManager.inst.getSkillValue(curDinoInfo, dinoModel, DinoModel.SKILL_ID_6_NOT_FRAR_REX);
@@ -486,8 +483,7 @@ public class Game : MonoBehaviour
 
 	private Vector3 getDinoXY()
 	{
-		Vector3 result = Camera.main.WorldToScreenPoint(dino.transform.position);
-		return result;
+		return Camera.main.WorldToScreenPoint(dino.transform.position);
 	}
 
 	public void addHeart(int s, int max)
@@ -526,11 +522,11 @@ public class Game : MonoBehaviour
 			Image image = heartIcons[i];
 			if (i >= max)
 			{
-				image.gameObject.SetActive(value: false);
+				image.gameObject.SetActive(false);
 			}
 			else
 			{
-				image.gameObject.SetActive(value: true);
+				image.gameObject.SetActive(true);
 			}
 			if (i + 1 <= heart)
 			{
@@ -585,18 +581,18 @@ public class Game : MonoBehaviour
 		float skillValue = DinoModelManager.inst.getSkillValue(curDinoInfo, dinoModel, DinoModel.SKILL_ID_1_MORE_SCORE_1);
 		if (skillValue > 0f)
 		{
-			scoreAdd += (int)(skillValue * 0.01f * (float)s);
+			scoreAdd += (int)(skillValue * 0.01f * s);
 		}
 		comboScore = 0;
 		if (combo > 0)
 		{
 			// Each combo step adds 10% of the base points; combo 3 on a 10-point jump gives 3, and
 			// any active combo adds at least 1.
-			comboScore = (int)((float)combo * 0.1f * (float)s);
+			comboScore = (int)(combo * 0.1f * s);
 			skillValue = DinoModelManager.inst.getSkillValue(curDinoInfo, dinoModel, DinoModel.SKILL_ID_3_COMBO_DOUBLE_1);
 			if (skillValue > 0f)
 			{
-				comboScore += (int)(skillValue * 0.01f * (float)comboScore);
+				comboScore += (int)(skillValue * 0.01f * comboScore);
 			}
 			if (comboScore < 1)
 			{
@@ -634,7 +630,7 @@ public class Game : MonoBehaviour
 	private void refExpSlider()
 	{
 		int levelMaxExp = DinoModel.getLevelMaxExp(curDinoInfo.level);
-		expSlider.value = (float)curDinoInfo.exp * 1f / (float)levelMaxExp;
+		expSlider.value = curDinoInfo.exp * 1f / levelMaxExp;
 		expText.text = curDinoInfo.exp + "/" + levelMaxExp;
 	}
 
@@ -696,37 +692,24 @@ public class Game : MonoBehaviour
 		billDiamond = 0;
 		// Countdown length in fixed steps: 60, plus 10 per full score2Diamond above the first.
 		// Score 1000 at 400 gives 60 + 1*10 = 70 steps, about 14 points a step, never below 3.
-		int num = 60;
+		int steps = 60;
 		oldScore = score;
 		if (score > score2Diamond)
 		{
-			num += (score - score2Diamond) / score2Diamond * 10;
+			steps += (score - score2Diamond) / score2Diamond * 10;
 		}
-		ddd = score / num;
-		if (ddd < 3)
+		scoreDownBase = score / steps;
+		if (scoreDownBase < 3)
 		{
-			ddd = 3;
+			scoreDownBase = 3;
 		}
 	}
 
 	private void FixedUpdate()
 	{
-		IEnumerator enumerator = roadMap.Values.GetEnumerator();
-		try
+		foreach (Road road in roadMap.Values)
 		{
-			while (enumerator.MoveNext())
-			{
-				Road road = (Road)enumerator.Current;
-				road.fixedUpdate();
-			}
-		}
-		finally
-		{
-			IDisposable disposable;
-			if ((disposable = (enumerator as IDisposable)) != null)
-			{
-				disposable.Dispose();
-			}
+			road.fixedUpdate();
 		}
 		switch (gameStatus)
 		{
@@ -769,9 +752,9 @@ public class Game : MonoBehaviour
 			}
 			if (showBill)
 			{
-				// Each step drains about ddd points; every score2Diamond drained grants one
+				// Each step drains about scoreDownBase points; every score2Diamond drained grants one
 				// diamond, and the remainder below that is discarded when the countdown ends.
-				scoreDownStep = DEF.randomInt(ddd - 1, ddd + 1);
+				scoreDownStep = DEF.randomInt(scoreDownBase - 1, scoreDownBase + 1);
 				if (score > scoreDownStep)
 				{
 					score -= scoreDownStep;
@@ -789,14 +772,14 @@ public class Game : MonoBehaviour
 					billDiamond++;
 					tdiamond.text = diamond.ToString();
 					txtDiamondBill.text = "+" + billDiamond;
-					diamondBill.SetActive(value: true);
+					diamondBill.SetActive(true);
 					SoundManager.inst.play(SoundManager.SOUND_EAT);
 				}
 				tscore.text = score.ToString();
 				if (score == 0)
 				{
 					showBill = false;
-					gameOverFlag.gameObject.SetActive(value: true);
+					gameOverFlag.gameObject.SetActive(true);
 					decScore = 0;
 					// The label shows the final score again after draining to zero.
 					tscore.text = oldScore.ToString();
@@ -828,14 +811,14 @@ public class Game : MonoBehaviour
 			{
 				lastJumpMode = 2;
 				pct = 1.5f;
-				inst.addScore((int)((float)dino.roadId * pct), 2);
+				inst.addScore((int)(dino.roadId * pct), 2);
 				SoundManager.inst.play(SoundManager.SOUND_JUMP_0);
 			}
 			else if (dt < 1.6f && lastJumpMode == 0)
 			{
 				lastJumpMode = 1;
 				pct = 1.2f;
-				inst.addScore((int)((float)dino.roadId * pct), 1);
+				inst.addScore((int)(dino.roadId * pct), 1);
 				SoundManager.inst.play(SoundManager.SOUND_JUMP_0);
 			}
 			else
@@ -871,25 +854,25 @@ public class Game : MonoBehaviour
 		}
 		else
 		{
-			int num = -10;
+			int maxRoadId = -10;
 			foreach (int key in roadMap.Keys)
 			{
-				Road road2 = (Road)roadMap[key];
-				if (num < road2.id)
+				Road road = (Road)roadMap[key];
+				if (maxRoadId < road.id)
 				{
-					num = road2.id;
+					maxRoadId = road.id;
 				}
-				if (road2.id == dino.roadId)
+				if (road.id == dino.roadId)
 				{
-					dino.myRoad = road2;
+					dino.myRoad = road;
 				}
-				if (road2.id == dino.roadId + 1)
+				if (road.id == dino.roadId + 1)
 				{
-					dino.nextRoad = road2;
+					dino.nextRoad = road;
 				}
 			}
 			// An NPC past the highest existing road is marked dead with dieTime pushed 10 s back.
-			if (dino.roadId > num)
+			if (dino.roadId > maxRoadId)
 			{
 				dino.ondie = true;
 				dino.dieTime = Time.time - 10f;
@@ -901,8 +884,8 @@ public class Game : MonoBehaviour
 	{
 		maxRoads++;
 		Vector3 position = new Vector3(0f, -0.3f, maxRoads * DEF.JumpLength);
-		Transform transform = UnityEngine.Object.Instantiate(roadPrefab, position, Quaternion.Euler(new Vector3(0f, 0f, 0f)));
-		Road road = transform.GetComponent<Road>();
+		Transform roadTransform = Instantiate(roadPrefab, position, Quaternion.Euler(new Vector3(0f, 0f, 0f)));
+		Road road = roadTransform.GetComponent<Road>();
 		road.id = maxRoads;
 		road.init(maxRoads * DEF.JumpLength);
 		roadMap.Add(maxRoads, road);
@@ -910,26 +893,13 @@ public class Game : MonoBehaviour
 
 	private void resetRoad()
 	{
-		IEnumerator enumerator = roadMap.Values.GetEnumerator();
-		try
+		foreach (Road road in roadMap.Values)
 		{
-			while (enumerator.MoveNext())
-			{
-				Road road = (Road)enumerator.Current;
-				maxRoads++;
-				road.clear();
-				road.id = maxRoads;
-				road.transform.position = new Vector3(0f, -0.3f, maxRoads * DEF.JumpLength);
-				road.init(maxRoads * DEF.JumpLength);
-			}
-		}
-		finally
-		{
-			IDisposable disposable;
-			if ((disposable = (enumerator as IDisposable)) != null)
-			{
-				disposable.Dispose();
-			}
+			maxRoads++;
+			road.clear();
+			road.id = maxRoads;
+			road.transform.position = new Vector3(0f, -0.3f, maxRoads * DEF.JumpLength);
+			road.init(maxRoads * DEF.JumpLength);
 		}
 	}
 
@@ -1024,19 +994,19 @@ public class Game : MonoBehaviour
 		EventManager.tryRechargeEvent(25);
 	}
 
-	public void rechargeSuccessful(string prpductId)
+	public void rechargeSuccessful(string productId)
 	{
-		if (prpductId.Equals("com.fennonix.md.p99"))
+		if (productId.Equals("com.fennonix.md.p99"))
 		{
 			EventManager.rechargeEvent(1);
 			popRechargeDiamond(200);
 		}
-		if (prpductId.Equals("com.fennonix.md.p499"))
+		if (productId.Equals("com.fennonix.md.p499"))
 		{
 			EventManager.rechargeEvent(5);
 			popRechargeDiamond(1050);
 		}
-		if (prpductId.Equals("com.fennonix.md.p2499"))
+		if (productId.Equals("com.fennonix.md.p2499"))
 		{
 			popRechargeDiamond(5500);
 			EventManager.rechargeEvent(25);
@@ -1048,8 +1018,7 @@ public class Game : MonoBehaviour
 		if (popDiamond1 != null && s != 0)
 		{
 			// Purchased diamonds pop at the screen centre rather than at the dino.
-			Vector3 vector = new Vector3(Screen.width / 2, (float)Screen.height * 0.5f, 0f);
-			popDiamond1.setValue(vector.x, vector.y, s);
+			popDiamond1.setValue(Screen.width / 2, Screen.height * 0.5f, s);
 		}
 		diamond += s;
 		tdiamond.text = diamond.ToString();

@@ -19,12 +19,12 @@ public class GuideButton : MonoBehaviour
 	{
 		if (clickAble)
 		{
-			guideIcon.SetActive(value: true);
+			guideIcon.SetActive(true);
 			guideIcon.transform.eulerAngles = new Vector3(0f, 0f, guideIcon.transform.eulerAngles.z - 1f);
 		}
 		else
 		{
-			guideIcon.SetActive(value: false);
+			guideIcon.SetActive(false);
 		}
 	}
 

@@ -30,7 +30,7 @@ public class PopupManager : MonoBehaviour
 	public static void showMsg(int id)
 	{
 		inst.msgText.text = messages[id];
-		inst.msgPanel.SetActive(value: true);
+		inst.msgPanel.SetActive(true);
 		inst.delay = SHOW_STEPS;
 	}
 
@@ -41,7 +41,7 @@ public class PopupManager : MonoBehaviour
 			delay--;
 			if (delay == 0)
 			{
-				msgPanel.SetActive(value: false);
+				msgPanel.SetActive(false);
 			}
 		}
 	}
