@@ -196,7 +196,7 @@ public class Road : MonoBehaviour {
 
         // get a wall 
         if (DEF.randomInt(0, 100) < wallChance) {
-            Transform prefb = (Transform) wallsPrefb[restype];
+            Transform prefb = wallsPrefb[restype];
             Wall w = prefb.GetComponent<Wall>();
             // Wall count is random up to the prefab's maxBorn, then capped by maxLine.
             int maxlen = DEF.randomInt(1, w.maxBorn+1);
@@ -416,7 +416,7 @@ public class Road : MonoBehaviour {
 
         // init wall
         if (id == 2) {
-            Transform prefb = (Transform) wallsPrefb[4];
+            Transform prefb = wallsPrefb[4];
             Wall w = prefb.GetComponent<Wall>();
             
             ArrayList r = DEF.randomList(w.bornPoint.Length, DEF.randomInt(1, w.maxBorn+1));
@@ -436,7 +436,7 @@ public class Road : MonoBehaviour {
 
         // big wall
         if (id == 1) {
-            Transform prefb = (Transform) wallsPrefb[1];
+            Transform prefb = wallsPrefb[1];
             Vector3 p = new Vector3(0f, 
                                     0f, 
                                     borny+4.15f);
@@ -543,7 +543,7 @@ public class Road : MonoBehaviour {
             }
 
             GameObject obj = Resources.Load(str, typeof(GameObject)) as GameObject;
-            flag = (GameObject) Instantiate(obj, new Vector3(0,0,0), Quaternion.Euler(new Vector3(0,0,0)));
+            flag = Instantiate(obj, new Vector3(0,0,0), Quaternion.Euler(new Vector3(0,0,0)));
             flag.transform.GetComponent<UIItem>().bindObject(c.gameObject, uiY);
             // The flag is parented to the UI root, so desFlag must remove it separately from
             // clear.
