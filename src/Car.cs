@@ -43,15 +43,15 @@ public class Car : MonoBehaviour
 
 	private float ironStep = 0.1f;
 
-	public bool checkDionInTopRegion(DinoControl dino)
+	public bool checkDinoInTopRegion(DinoControl dino)
 	{
 		Vector3 d = dino.transform.position - transform.position;
 		return Mathf.Abs(d.x) < bx && Mathf.Abs(d.z) < bz;
 	}
 
-	public bool checkDionInHurtRegion(DinoControl dino)
+	public bool checkDinoInHurtRegion(DinoControl dino)
 	{
-		return checkDionInTopRegion(dino) && dino.transform.position.y < high;
+		return checkDinoInTopRegion(dino) && dino.transform.position.y < high;
 	}
 
 	/// <summary>

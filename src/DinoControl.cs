@@ -35,7 +35,7 @@ public int runRadio=30;
 public float guanxing=0;
 public float hurty=0.8f;
 	private DinoModel dinoModel;
-	private int flashDealy=0;
+	private int flashDelay=0;
 	Vector3 oriScale;
 	bool nextJump=false;
 	bool nextJumpL=false;
@@ -129,7 +129,7 @@ public float hurty=0.8f;
 					transform.position=new Vector3( transform.position.x,yy,transform.position.z);
 					return;
 				}
-				else if(false== myCar.checkDionInTopRegion(this)){
+				else if(false== myCar.checkDinoInTopRegion(this)){
 					// Sliding off a car keeps its speed as sideways drift.
 					guanxing=myCar.speed;
 					myCar=null;
@@ -261,7 +261,7 @@ public float hurty=0.8f;
 	public void onHurt(){
 		if(false==isNpc){
 			protectTime=140;
-			flashDealy=4;
+			flashDelay=4;
 			guanxing=0;
 			Game.inst.resetCombo();
 			Game.inst.addHeart(-1,-1);
@@ -284,20 +284,20 @@ public float hurty=0.8f;
 	private void flashHurt(){
 		if(protectTime>0){
 			transform.position = new Vector3(transform.position.x,transform.position.y,transform.position.z);
-			if(flashDealy>0){
+			if(flashDelay>0){
 				transform.localScale=new Vector3(0,0,0);
-				flashDealy--;
-				if(flashDealy==0){
+				flashDelay--;
+				if(flashDelay==0){
 					transform.localScale=oriScale;
-					flashDealy=-8;
+					flashDelay=-8;
 				}
 			}
-			else if(flashDealy<0){
+			else if(flashDelay<0){
 				transform.localScale=oriScale;
-				flashDealy++;
-				if(flashDealy==0){
+				flashDelay++;
+				if(flashDelay==0){
 					transform.localScale=new Vector3(0,0,0);
-					flashDealy=6;
+					flashDelay=6;
 				}
 			}
 			protectTime--;

@@ -12,7 +12,7 @@ public class DinoModel
 
 	public const int SKILL_ID_5_BILL_ADD_1 = 5;
 
-	public const int SKILL_ID_6_NOT_FRAR_REX = 6;
+	public const int SKILL_ID_6_NOT_FEAR_REX = 6;
 
 	private const int EXP_PER_LEVEL = 50;
 

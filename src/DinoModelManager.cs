@@ -31,7 +31,7 @@ public class DinoModelManager : MonoBehaviour
 		models.Add(new DinoModel(2, 4, 0.15f, 5.5f, 0.2f, DinoModel.SKILL_ID_3_COMBO_DOUBLE_1, 50f, 300));
 		models.Add(new DinoModel(3, 3, 0.17f, 5f, 0.22f, DinoModel.SKILL_ID_4_SPEED_1, 20f, 500));
 		models.Add(new DinoModel(4, 4, 0.16f, 5.5f, 0.22f, DinoModel.SKILL_ID_5_BILL_ADD_1, 25f, 800));
-		models.Add(new DinoModel(5, 5, 0.18f, 6f, 0.25f, DinoModel.SKILL_ID_6_NOT_FRAR_REX, 100f, 1200));
+		models.Add(new DinoModel(5, 5, 0.18f, 6f, 0.25f, DinoModel.SKILL_ID_6_NOT_FEAR_REX, 100f, 1200));
 	}
 
 	public static DinoModel getModel(int id)
@@ -66,7 +66,7 @@ public class DinoModelManager : MonoBehaviour
 	public void resetExpInfo()
 	{
 		DinoInfo info;
-		if (Game.donoLockMap.TryGetValue(shownModel.id, out info))
+		if (Game.dinoLockMap.TryGetValue(shownModel.id, out info))
 		{
 			infoText.text = "Lv " + info.level + "  " + info.exp + "/" + DinoModel.getLevelMaxExp(info.level);
 		}
@@ -99,9 +99,9 @@ public class DinoModelManager : MonoBehaviour
 	/// </summary>
 	public void select()
 	{
-		if (!Game.donoLockMap.ContainsKey(shownModel.id))
+		if (!Game.dinoLockMap.ContainsKey(shownModel.id))
 		{
-			if (!Game.inst.costDiamond(shownModel.price, EventManager.DIMOND_COST_EVENT_UNLOCK_DINO))
+			if (!Game.inst.costDiamond(shownModel.price, EventManager.DIAMOND_COST_EVENT_UNLOCK_DINO))
 			{
 				return;
 			}

@@ -6,9 +6,9 @@ using UnityEngine;
 /// </summary>
 public static class EventManager
 {
-	public const int DIMOND_GET_EVENT_SCORE_RACE_EAT = 1;
+	public const int DIAMOND_GET_EVENT_SCORE_RACE_EAT = 1;
 
-	public const int DIMOND_COST_EVENT_UNLOCK_DINO = 2;
+	public const int DIAMOND_COST_EVENT_UNLOCK_DINO = 2;
 
 	public static void loginEvent()
 	{
@@ -20,7 +20,7 @@ public static class EventManager
 		Debug.Log("event startScoreGame");
 	}
 
-	public static void costDimondEvent(int eventId, int diamond, int cost)
+	public static void costDiamondEvent(int eventId, int diamond, int cost)
 	{
 		Debug.Log("event costDimond " + eventId + " left " + diamond + " cost " + cost);
 	}
@@ -30,7 +30,7 @@ public static class EventManager
 		Debug.Log("event selectDino " + id);
 	}
 
-	public static void getDimondEvent()
+	public static void getDiamondEvent()
 	{
 		Debug.Log("event getDimond");
 	}

@@ -98,7 +98,7 @@ public class Game : MonoBehaviour
 	/// Persisted to the "dinoList" pref as "id:level:exp," entries; an entry with fewer than three
 	/// fields loads as level 1, exp 0.
 	/// </summary>
-	public static Dictionary<int, DinoInfo> donoLockMap = new Dictionary<int, DinoInfo>();
+	public static Dictionary<int, DinoInfo> dinoLockMap = new Dictionary<int, DinoInfo>();
 
 	public static Game inst;
 
@@ -265,7 +265,7 @@ public class Game : MonoBehaviour
 		if (!PlayerPrefs.HasKey("dinoList"))
 		{
 			PlayerPrefs.SetString("dinoList", "0");
-			donoLockMap.Add(0, new DinoInfo(0, 1, 0));
+			dinoLockMap.Add(0, new DinoInfo(0, 1, 0));
 		}
 		else
 		{
@@ -281,21 +281,21 @@ public class Game : MonoBehaviour
 				if (fields.Length < 3)
 				{
 					int id = int.Parse(fields[0]);
-					if (!donoLockMap.ContainsKey(id))
+					if (!dinoLockMap.ContainsKey(id))
 					{
-						donoLockMap.Add(id, new DinoInfo(id, 1, 0));
+						dinoLockMap.Add(id, new DinoInfo(id, 1, 0));
 					}
 					continue;
 				}
 				int dinoId = int.Parse(fields[0]);
-				if (!donoLockMap.ContainsKey(dinoId))
+				if (!dinoLockMap.ContainsKey(dinoId))
 				{
-					donoLockMap.Add(dinoId, new DinoInfo(dinoId, int.Parse(fields[1]), int.Parse(fields[2])));
+					dinoLockMap.Add(dinoId, new DinoInfo(dinoId, int.Parse(fields[1]), int.Parse(fields[2])));
 				}
 			}
 		}
 		// Throws if the saved CurDinoId has no entry in the unlocked list.
-		curDinoInfo = donoLockMap[curDinoId];
+		curDinoInfo = dinoLockMap[curDinoId];
 		PlayerPrefs.Save();
 		// Adding zero only refreshes the diamond label; s == 0 skips the pop, sound and save.
 		addDiamond(0, -1);
@@ -314,14 +314,14 @@ public class Game : MonoBehaviour
 		// A cost equal to the balance is allowed and leaves zero diamonds.
 		if (d > diamond)
 		{
-			PopupManager.showMsg(PopupManager.MSG_NOT_ENOUTH_DIAMOND);
+			PopupManager.showMsg(PopupManager.MSG_NOT_ENOUGH_DIAMOND);
 			return false;
 		}
 		diamond -= d;
 		tdiamond.text = diamond.ToString();
 		PlayerPrefs.SetInt("Diamond", diamond);
 		PlayerPrefs.Save();
-		EventManager.costDimondEvent(eventId, diamond, d);
+		EventManager.costDiamondEvent(eventId, diamond, d);
 		return true;
 	}
 
@@ -358,9 +358,9 @@ public class Game : MonoBehaviour
 
 	public void unlockDino(int dinoId)
 	{
-		if (!donoLockMap.ContainsKey(dinoId))
+		if (!dinoLockMap.ContainsKey(dinoId))
 		{
-			donoLockMap.Add(dinoId, new DinoInfo(dinoId, 1, 0));
+			dinoLockMap.Add(dinoId, new DinoInfo(dinoId, 1, 0));
 		}
 		saveDinoInfo();
 	}
@@ -368,7 +368,7 @@ public class Game : MonoBehaviour
 	public void saveDinoInfo()
 	{
 		string text = string.Empty;
-		foreach (DinoInfo info in donoLockMap.Values)
+		foreach (DinoInfo info in dinoLockMap.Values)
 		{
 			text = text + info.id + ":" + info.level + ":" + info.exp + ",";
 		}
@@ -382,7 +382,7 @@ public class Game : MonoBehaviour
 		{
 			Destroy(dino.gameObject);
 		}
-		curDinoInfo = donoLockMap[curDinoId];
+		curDinoInfo = dinoLockMap[curDinoId];
 		dinoModel = DinoModelManager.getModel(curDinoId);
 		Object original = Resources.Load("Dino/Dino" + curDinoId, typeof(GameObject));
 		GameObject dinoObject = Instantiate(original) as GameObject;
@@ -472,7 +472,7 @@ public class Game : MonoBehaviour
 			gameOverFlag.gameObject.SetActive(false);
 			if (DinoModelManager.inst != null)
 			{
-				float skillValue2 = DinoModelManager.inst.getSkillValue(curDinoInfo, dinoModel, DinoModel.SKILL_ID_6_NOT_FRAR_REX);
+				float skillValue2 = DinoModelManager.inst.getSkillValue(curDinoInfo, dinoModel, DinoModel.SKILL_ID_6_NOT_FEAR_REX);
 				if (skillValue2 > 0f)
 				{
 					dino.fearTrex = false;
@@ -564,7 +564,7 @@ public class Game : MonoBehaviour
 			SoundManager.inst.play(SoundManager.SOUND_EAT);
 			PlayerPrefs.SetInt("Diamond", diamond);
 			PlayerPrefs.Save();
-			EventManager.getDimondEvent();
+			EventManager.getDiamondEvent();
 		}
 	}
 
@@ -789,7 +789,7 @@ public class Game : MonoBehaviour
 				{
 					PlayerPrefs.SetInt("Diamond", diamond);
 					PlayerPrefs.Save();
-					EventManager.getDimondEvent();
+					EventManager.getDiamondEvent();
 				}
 			}
 			break;

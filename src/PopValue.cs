@@ -5,7 +5,7 @@ public class PopValue : MonoBehaviour {
     [SerializeField]
     private Text txt;
 
-    int maxdealy = 60;
+    int maxDelay = 60;
 
     int mode;
     int delay = 60;
@@ -75,7 +75,7 @@ public class PopValue : MonoBehaviour {
     {
         transform.position = new Vector3(x, y+40, 0);
         mode = 0;
-        delay = maxdealy;
+        delay = maxDelay;
         gameObject.SetActive(true);
         enabled = true;
     }
@@ -92,7 +92,7 @@ public class PopValue : MonoBehaviour {
         }
 
 
-        delay = maxdealy;
+        delay = maxDelay;
         transform.position = new Vector3(x, y+ 40, 0);
        
         // Zero gets no sign but still shows green.
@@ -126,7 +126,7 @@ public class PopValue : MonoBehaviour {
         startZoomIn = true;
 
         // Score popups live 70% as long: 60 * 0.7 = 42 ticks.
-        delay = (int)(maxdealy * 0.7f);
+        delay = (int)(maxDelay * 0.7f);
         txt.fontSize = txtSize;
 
         if(comboscore>0)

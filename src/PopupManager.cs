@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public class PopupManager : MonoBehaviour
 {
-	public const int MSG_NOT_ENOUTH_DIAMOND = 0;
+	public const int MSG_NOT_ENOUGH_DIAMOND = 0;
 
 	private const int SHOW_STEPS = 100;
 

@@ -742,7 +742,7 @@ public class Road : MonoBehaviour {
             Destroy(c.gameObject);
 
             if (c.type == Car.CAR_TYPE_DIAMOND) {
-                Game.inst.addDiamond(c.value, EventManager.DIMOND_GET_EVENT_SCORE_RACE_EAT);
+                Game.inst.addDiamond(c.value, EventManager.DIAMOND_GET_EVENT_SCORE_RACE_EAT);
                 if (c.updateDiamondRoad > 0) {
                     Game.inst.updateDiamondRoad(c.updateDiamondRoad);
                 }
@@ -761,7 +761,7 @@ public class Road : MonoBehaviour {
             if (c.type == Car.CAR_TYPE_MAINHOLE) {
                 continue;
             }
-            if (!c.checkDionInTopRegion(dino)) {
+            if (!c.checkDinoInTopRegion(dino)) {
                 continue;
             }
 
@@ -786,7 +786,7 @@ public class Road : MonoBehaviour {
         if (dino.protectTime > 0) {
             return;
         }
-        if (p.checkDionInHurtRegion(dino)) {
+        if (p.checkDinoInHurtRegion(dino)) {
             dino.onHurt();
         }
     }
@@ -795,7 +795,7 @@ public class Road : MonoBehaviour {
         if (dino.protectTime > 0) {
             return;
         }
-        if (p.checkDionInHurtRegion(dino)) {
+        if (p.checkDinoInHurtRegion(dino)) {
             dino.onHurt();
         }
     }

@@ -21,7 +21,7 @@ public class Wall : MonoBehaviour
 	[SerializeField]
 	private float height;
 
-	public bool checkDionInHurtRegion(DinoControl dino)
+	public bool checkDinoInHurtRegion(DinoControl dino)
 	{
 		Vector3 d = dino.transform.position - transform.position;
 		return Mathf.Abs(d.x) < halfWidth && Mathf.Abs(d.z) < halfDepth && dino.transform.position.y < height;

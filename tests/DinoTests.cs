@@ -8,10 +8,10 @@ public class DinoTests
 	{
 		Scene s = Play.Start();
 		s.Run("changeStateGame");
-		Game.donoLockMap[0].exp = 49;
+		Game.dinoLockMap[0].exp = 49;
 		s.Run("jump");
 		Play.Wait(1);
-		Assert.Equal(2, Game.donoLockMap[0].level);
+		Assert.Equal(2, Game.dinoLockMap[0].level);
 		Assert.Contains("popLevelUp=Level Up", s.ScreenLine());
 		Assert.Contains("exp=0/100", s.ScreenLine());
 	}
@@ -23,7 +23,7 @@ public class DinoTests
 		s.Run("next");
 		Assert.Contains("dinoInfo=150", s.ScreenLine());
 		s.Run("select");
-		Assert.False(Game.donoLockMap.ContainsKey(1));
+		Assert.False(Game.dinoLockMap.ContainsKey(1));
 		Assert.Contains("diamonds=100", s.ScreenLine());
 		Assert.Contains("msg=Not enough diamonds", s.ScreenLine());
 		Play.Wait(100);
@@ -40,7 +40,7 @@ public class DinoTests
 		Assert.Equal("0:1:0,1:1:0,", PlayerPrefs.GetString("dinoList"));
 		Assert.Equal(1, PlayerPrefs.GetInt("CurDinoId"));
 		s.Run("changeStateGame");
-		Game.donoLockMap[1].exp = 49;
+		Game.dinoLockMap[1].exp = 49;
 		s.Run("jump");
 		Play.Die();
 		s = Scene.Build(1);
