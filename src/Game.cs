@@ -472,8 +472,8 @@ public class Game : MonoBehaviour
 			gameOverFlag.gameObject.SetActive(false);
 			if (DinoModelManager.inst != null)
 			{
-				float skillValue2 = DinoModelManager.inst.getSkillValue(curDinoInfo, dinoModel, DinoModel.SKILL_ID_6_NOT_FEAR_REX);
-				if (skillValue2 > 0f)
+				float skillValue = DinoModelManager.inst.getSkillValue(curDinoInfo, dinoModel, DinoModel.SKILL_ID_6_NOT_FEAR_REX);
+				if (skillValue > 0f)
 				{
 					dino.fearTrex = false;
 				}
